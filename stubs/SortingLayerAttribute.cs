@@ -1,0 +1,10 @@
+// Stand-in for UnluckSoftware's SortingLayer attribute from the outside Zippy 2D asset: it only marks a
+// field as a sorting layer for the editor.
+using UnityEngine;
+
+namespace UnluckSoftware
+{
+    public class SortingLayerAttribute : PropertyAttribute
+    {
+    }
+}
