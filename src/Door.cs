@@ -47,5 +47,6 @@ public class Door : MonoBehaviour
         }
         
         character.gameObject.SetActive(false);
+        GameController.Instance.isVictory = true;
     }
 }
