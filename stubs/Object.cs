@@ -282,6 +282,10 @@ namespace UnityEngine
                 parentValue?.children.Remove(this);
                 parentValue = value;
                 value?.children.Add(this);
+                if (value?.gameObject.asset == true)
+                {
+                    Host.Prefab(gameObject);
+                }
                 position = worldPosition;
                 rotation = worldRotation;
                 Vector3 parentScale = value is null ? Vector3.one : value.lossyScale;
