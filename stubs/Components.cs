@@ -162,7 +162,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
+        // A new particle system plays at once, as the engine's play-on-awake default has it.
+        [field: NonSerialized] public bool isPlaying { get; private set; } = true;
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
     }
