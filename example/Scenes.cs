@@ -332,7 +332,7 @@ public static class Scenes
         zombie.AddComponent<SpriteRenderer>().sprite = Blank();
         Body(zombie, 4, 4).constraints = RigidbodyConstraints2D.FreezeRotation;
         ZombieMovement movement = zombie.AddComponent<ZombieMovement>();
-        movement.groundCheck = Obj("Ground Check", 0, -2.5f, zombie.transform).transform;
+        movement.groundCheck = Obj("Ground Check", 0, -1.6f, zombie.transform).transform;
         movement.groundLayer = Ground;
         movement.DieExplosion = Effect("Zombie Explosion");
         return zombie;
