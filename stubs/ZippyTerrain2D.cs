@@ -1,4 +1,4 @@
-// Stand-in for ZippyTerrain2D, the terrain of the outside Zippy 2D asset that ZippyRadial2D comes from:
+// Stand-in for ZippyTerrain2D, the terrain of the outside asset that ZippyRadial2D comes from:
 // it keeps the terrain's points and puts an edge collider through them, the ground that the terrain
 // stands for.
 using System.Collections.Generic;
