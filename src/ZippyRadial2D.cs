@@ -249,7 +249,7 @@ public class ZippyRadial2D : MonoBehaviour
 		//Inner and outer radius...
 		if (radius1 > radius2)
 		{
-			float halfWidth = width * -0.5f;
+			float halfWidth = width * 0.5f;
 			// Width pulls each radius toward the other by its own share. For example, radius1 0.5,
 			// radius2 1 and width 0.5 give cx 0.625 and cy 0.75. Width 0 leaves the radii
 			// unchanged.
@@ -496,7 +496,7 @@ public class ZippyRadial2D : MonoBehaviour
 				//Inner and outer radius...
 				if (radius1 > radius2)
 				{
-					float halfWidth = width * -0.5f;
+					float halfWidth = width * 0.5f;
 					cx = Mathf.Max(radius2 + (radius2 * halfWidth), 0);
 					cy = Mathf.Max(radius1 - (radius1 * halfWidth), 0);
 				}

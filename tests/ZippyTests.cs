@@ -80,6 +80,12 @@ public class ZippyTests : EngineTest
         Near(Dir(180) / 2, pc.points[5]);
         z.SetColor(Color.white);
         Assert.Equal(Enumerable.Repeat(Color.white, 10), z.mesh.colors);
+        // Width pulls both radii together whichever is larger, so swapped radii give the same ring.
+        var rings = new[] { (1f, 2f), (2f, 1f) }.Select(p => Radial(r => { (r.radius1, r.radius2) = p; r.width = 0.5f; r.colliderType = ZippyRadial2D.ColliderEnum.Polygon; })).ToArray();
+        Near(Dir(0) * 1.5f, rings[1].mesh.vertices[0]);
+        Near(Dir(0) * 1.25f, rings[1].mesh.vertices[9]);
+        Assert.Equal(rings[0].mesh.vertices, rings[1].mesh.vertices);
+        Assert.Equal(rings[0].GetComponent<PolygonCollider2D>().points, rings[1].GetComponent<PolygonCollider2D>().points);
     }
 
     [Fact]
