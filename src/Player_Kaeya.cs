@@ -162,6 +162,7 @@ public class Player_Kaeya : MonoBehaviour
     public void Death()
     {
         DeathImage.SetActive(true);
+        isMoving = false;
         BloodImage.fillAmount = 0;
         gameController.GetCharacterDeath(transform.position);
         StartCoroutine(DeathCoroutine());

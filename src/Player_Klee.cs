@@ -166,6 +166,7 @@ public class Player_Klee : MonoBehaviour
     public void Death()
     {
         DeathImage.SetActive(true);
+        isMoving = false;
         
         BloodImage.fillAmount = 0;
         gameController.GetCharacterDeath(transform.position);

@@ -108,7 +108,7 @@ public class LevelOneTests : EngineTest
         GameObject effect = Assert.Single(Spy.Made);
         Assert.InRange(X(effect.transform), -13, -12.6f);
         Assert.True(Dead(effect) && klee.DeathImage.activeSelf && klee.BloodImage.fillAmount == 0);
-        Assert.False(klee.GetComponent<Collider2D>().enabled || Body(klee).simulated || klee.spriteRenderer.enabled || klee.KleeHead.enabled);
+        Assert.False(klee.GetComponent<Collider2D>().enabled || Body(klee).simulated || klee.spriteRenderer.enabled || klee.KleeHead.enabled || klee.Bomb.gameObject.activeSelf);
         Assert.Contains(klee.audioSource.clip, klee.audioClips[4..6]);
         Run(2.85f);
         Assert.True(klee != null);
@@ -264,8 +264,11 @@ public class LevelOneTests : EngineTest
         At(kaeya, -15.6f);
         kaeya.moveX = 1;
         Run(0.15f);
-        Assert.True(X(klee) < -13 && X(kaeya) > -15 && kaeya.DeathImage.activeSelf && !kaeya.GetComponent<Collider2D>().enabled);
+        Assert.True(X(klee) < -13 && kaeya.DeathImage.activeSelf && !kaeya.GetComponent<Collider2D>().enabled);
         Assert.True(!klee.DeathImage.activeSelf && klee.GetComponent<Collider2D>().enabled);
+        float died = X(kaeya.DeathImage.transform);
+        Run(1);
+        Assert.Equal(died, X(kaeya.DeathImage.transform));
     }
 
     [Fact]
