@@ -36,6 +36,7 @@ public static class Scenes
         Wall("Left Wall", -25, 2, 1, 6);
         Wall("Right Wall", 25, 2, 1, 6);
         gameController = Controller();
+        Obj("Back", 0, 0).AddComponent<MenuController>();
         GameObject victoryCanvas = Obj("Victory Canvas", 0, 0);
         gameController.victoryCanvasGroup = victoryCanvas.AddComponent<CanvasGroup>();
         gameController.victoryCanvasGroup.alpha = 0;
@@ -113,6 +114,7 @@ public static class Scenes
         audioManager.QingQueAudioClips = Clips(2);
         controller.audioManager = audioManager;
         gameController = Controller();
+        Obj("Back", 0, 0).AddComponent<MenuController>();
 
         GameObject cameraObject = Obj("Main Camera", 10, 5, null, "MainCamera");
         Camera camera = cameraObject.AddComponent<Camera>();

@@ -49,8 +49,6 @@ public class GameController_SkiSafari : MonoBehaviour
         if (_instance == null)
         {
             _instance = this;
-            // 当场景加载时不会销毁此对象
-            DontDestroyOnLoad(gameObject);
         }
         else if (_instance != this)
         {

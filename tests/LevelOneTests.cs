@@ -63,12 +63,29 @@ public class LevelOneTests : EngineTest
         Player_Klee k = klee;
         Run(0.2f);
         Assert.True(Scene() == "Level1" && menu == null && X(k) < 2.5f);
-        new GameObject("Back").AddComponent<MenuController>().BackToMenu();
+        Press(m => m.BackToMenu());
+        Assert.True(Scene() == "Menu" && k == null && Scenes.gameController == null);
+        Press(m => m.OpenLevel2());
+        Assert.True(Scene() == "SkiSafari" && Find<SnowMonster>() != null);
+
+        // A second visit to each level is played by that scene's own controller.
+        Press(m => m.BackToMenu());
+        Press(m => m.OpenLevel2());
+        Find<ZippyTerrain2DCameraFollow>().StartFollow();
+        Run(2);
+        Assert.True(Scenes.monster.isStart && X(Scenes.monster) > 1);
+        Press(m => m.BackToMenu());
+        Press(m => m.OpenLevel1());
+        klee.gameObject.SetActive(false);
+        At(kaeya, -17.2f);
+        Run(4.5f);
+        Assert.True(Scenes.gameController.victoryCanvasGroup.alpha == 1 && Scenes.gameController.videoPlayer.isPlaying);
+    }
+
+    static void Press(System.Action<MenuController> button)
+    {
+        button(Find<MenuController>());
         Step();
-        Assert.True(Scene() == "Menu" && k == null && Scenes.gameController != null);
-        Find<MenuController>().OpenLevel2();
-        Step();
-        Assert.True(Scene() == "SkiSafari" && Find<MenuController>() == null && Find<SnowMonster>() != null);
     }
 
     [Fact]
