@@ -122,7 +122,6 @@ public static class Scenes
         controller.camera = camera;
         ZippyTerrain2DCameraFollow follow = cameraObject.AddComponent<ZippyTerrain2DCameraFollow>();
         follow.target = player.transform;
-        follow.FollowSpeed = 0.1f;
         follow.gameController = controller;
         follow.camera = camera;
         follow.canvasGroup = Obj("Title Canvas", 0, 0).AddComponent<CanvasGroup>();

@@ -21,7 +21,7 @@ public class BedCar : MonoBehaviour
             DetectPlayer();
         if (StandingPlayer != null)
         {
-            if (StandingPlayer.TryGetComponent(out Lisa lisa) && !lisa.IsCaptured)
+            if (ForwardJoint.enabled && StandingPlayer.TryGetComponent(out Lisa lisa) && !lisa.IsCaptured)
             {
                 lisa.isMoving = false;
                 lisa.spriteRenderer.flipX = false;
@@ -29,7 +29,7 @@ public class BedCar : MonoBehaviour
                 lisa.IsCaptured = true;
                 GameController_SkiSafari.Instance.audioManager.PlayLisaAudio(0);
             }
-            else if (StandingPlayer.TryGetComponent(out Diluc diluc) && !diluc.IsCaptured)
+            else if (ForwardJoint.enabled && StandingPlayer.TryGetComponent(out Diluc diluc) && !diluc.IsCaptured)
             {
                 diluc.isMoving = false;
                 diluc.spriteRenderer.flipX = false;
@@ -37,7 +37,7 @@ public class BedCar : MonoBehaviour
                 diluc.IsCaptured = true;
                 GameController_SkiSafari.Instance.audioManager.PlayDilucAudio(0);
             }
-            else if (StandingPlayer.TryGetComponent(out Jean jean) && !jean.IsCaptured)
+            else if (ForwardJoint.enabled && StandingPlayer.TryGetComponent(out Jean jean) && !jean.IsCaptured)
             {
                 jean.isMoving = false;
                 jean.spriteRenderer.flipX = false;
@@ -45,7 +45,7 @@ public class BedCar : MonoBehaviour
                 jean.IsCaptured = true;
                 GameController_SkiSafari.Instance.audioManager.PlayJeanAudio(0);
             }   
-            else if (StandingPlayer.TryGetComponent(out Player_Klee klee) && !klee.IsCaptured)
+            else if (ForwardJoint.enabled && StandingPlayer.TryGetComponent(out Player_Klee klee) && !klee.IsCaptured)
             {
                 klee.isMoving = false;
                 klee.spriteRenderer.flipX = false;
@@ -53,7 +53,7 @@ public class BedCar : MonoBehaviour
                 klee.IsCaptured = true;
                 GameController_SkiSafari.Instance.audioManager.PlayKleeAudio(0);
             }
-            else if (StandingPlayer.TryGetComponent(out Player_Kaeya kaeya) && !kaeya.IsCaptured)
+            else if (ForwardJoint.enabled && StandingPlayer.TryGetComponent(out Player_Kaeya kaeya) && !kaeya.IsCaptured)
             {
                 kaeya.isMoving = false;
                 kaeya.spriteRenderer.flipX = false;
@@ -61,7 +61,7 @@ public class BedCar : MonoBehaviour
                 kaeya.IsCaptured = true;
                 GameController_SkiSafari.Instance.audioManager.PlayKeayaAudio(0);
             }
-            else if (StandingPlayer.TryGetComponent(out Xier xier) && !xier.IsCaptured)
+            else if (ForwardJoint.enabled && StandingPlayer.TryGetComponent(out Xier xier) && !xier.IsCaptured)
             {
                 xier.isMoving = false;
                 xier.spriteRenderer.flipX = false;
@@ -69,7 +69,7 @@ public class BedCar : MonoBehaviour
                 xier.IsCaptured = true;
                 GameController_SkiSafari.Instance.audioManager.PlayXierAudio(0);
             }
-            else if (StandingPlayer.TryGetComponent(out Qingque qingque) && !qingque.IsCaptured)
+            else if (ForwardJoint.enabled && StandingPlayer.TryGetComponent(out Qingque qingque) && !qingque.IsCaptured)
             {
                 qingque.isMoving = false;
                 qingque.spriteRenderer.flipX = false;
@@ -77,7 +77,7 @@ public class BedCar : MonoBehaviour
                 qingque.IsCaptured = true;
                 GameController_SkiSafari.Instance.audioManager.PlayQingQueAudio(0);
             }
-            else if (StandingPlayer.TryGetComponent(out Kafuka kafuka) && !kafuka.IsCaptured)
+            else if (ForwardJoint.enabled && StandingPlayer.TryGetComponent(out Kafuka kafuka) && !kafuka.IsCaptured)
             {
                 kafuka.isMoving = false;
                 kafuka.spriteRenderer.flipX = false;

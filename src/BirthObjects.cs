@@ -8,11 +8,13 @@ public class BirthObjects : MonoBehaviour
     public List<GameObject> ZombiePrefabs;
     public List<Transform> ZombieBirthPoints;
     public float birthZombieInterval = 0.5f;
+    private float birthZombieTimer;
 
     [Header("Birth Giant Zombies")] public bool birthGiantZombies = false;
     public List<GameObject> GiantZombiePrefab;
     public List<Transform> GiantZombieBirthPoints;
     public float birthGiantZombieInterval = 1f;
+    private float birthGiantZombieTimer;
 
     [Header("Birth Beds")] public bool birthBeds = true;
     public GameObject BedPrefab;
@@ -73,10 +75,10 @@ public class BirthObjects : MonoBehaviour
 
     private void BirthZombies()
     {
-        birthZombieInterval -= Time.deltaTime;
-        if (birthZombieInterval <= 0)
+        birthZombieTimer += Time.deltaTime;
+        if (birthZombieTimer >= birthZombieInterval)
         {
-            birthZombieInterval = 0.5f;
+            birthZombieTimer = 0;
             int pointIndex = UnityEngine.Random.Range(0, ZombieBirthPoints.Count);
             int prefabIndex = UnityEngine.Random.Range(0, ZombiePrefabs.Count);
             Instantiate(ZombiePrefabs[prefabIndex], ZombieBirthPoints[pointIndex].position, Quaternion.identity);
@@ -85,10 +87,10 @@ public class BirthObjects : MonoBehaviour
 
     private void BirthGiantZombies()
     {
-        birthGiantZombieInterval -= Time.deltaTime;
-        if (birthGiantZombieInterval <= 0)
+        birthGiantZombieTimer += Time.deltaTime;
+        if (birthGiantZombieTimer >= birthGiantZombieInterval)
         {
-            birthGiantZombieInterval = 1f;
+            birthGiantZombieTimer = 0;
             int pointIndex = UnityEngine.Random.Range(0, GiantZombieBirthPoints.Count);
             int prefabIndex = UnityEngine.Random.Range(0, GiantZombiePrefab.Count);
             Instantiate(GiantZombiePrefab[prefabIndex], GiantZombieBirthPoints[pointIndex].position,

@@ -14,11 +14,11 @@ public class Bullet : MonoBehaviour
     {
         if (!isHead)
         {
-            transform.Translate(transform.right * speed * Time.deltaTime);
+            transform.Translate(Vector3.right * speed * Time.deltaTime);
         }
         else
         {
-            transform.Translate(transform.right * speed * Time.deltaTime);
+            transform.Translate(Vector3.right * speed * Time.deltaTime);
         }
     }
 

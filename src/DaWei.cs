@@ -110,7 +110,7 @@ public class DaWei : MonoBehaviour
         {
             spriteRenderer.flipX = false;  // 面朝右，正常显示
             DaWeiHead.transform.localScale = new Vector3(DaWeiHead.transform.localScale.x, Mathf.Abs(DaWeiHead.transform.localScale.y), DaWeiHead.transform.localScale.z);
-            DaWeiHead.transform.localPosition = new Vector3(0f, 0.434f, DaWeiHead.transform.localScale.z);
+            DaWeiHead.transform.localPosition = new Vector3(0f, 0.434f, DaWeiHead.transform.localPosition.z);
             // Head sprites are indexed 0 for frozen, 1 for right and 2 for left, so the array
             // needs at least three.
             DaWeiHead.sprite = DaWeiHeadSprites[1];
@@ -122,7 +122,7 @@ public class DaWei : MonoBehaviour
             spriteRenderer.flipX = true;   // 面朝左，翻转显示
             DaWeiHead.transform.localScale =
                 new Vector3(DaWeiHead.transform.localScale.x, -Mathf.Abs(DaWeiHead.transform.localScale.y), DaWeiHead.transform.localScale.z);
-            DaWeiHead.transform.localPosition = new Vector3(0f, 0.434f, DaWeiHead.transform.localScale.z);
+            DaWeiHead.transform.localPosition = new Vector3(0f, 0.434f, DaWeiHead.transform.localPosition.z);
             DaWeiHead.sprite = DaWeiHeadSprites[2];
             itemForce = new Vector2(-Mathf.Abs(itemForce.x), itemForce.y);
         }
@@ -141,7 +141,8 @@ public class DaWei : MonoBehaviour
         animator.SetBool("isRun", false);
         DaWeiHead.sprite = DaWeiHeadSprites[0];
         isMoving = false;
-        // Each snow hit starts its own 3-second timer, and the first timer to finish unfreezes.
+        // Each snow hit restarts the 3-second timer.
+        StopAllCoroutines();
         StartCoroutine(StopIce());
         BloodValue -= 10f;
     }

@@ -39,6 +39,7 @@ public class DaWeiItem : MonoBehaviour
             }
             
             gameObject.GetComponent<SpriteRenderer>().enabled = false;
+            gameObject.GetComponent<Rigidbody2D>().simulated = false;
             StartCoroutine(DestroyDaWeiItem());
             
         }

@@ -38,6 +38,7 @@ public class Diamond : MonoBehaviour
         if (other.tag == "Snow")
         {
             Ice.SetActive(true);
+            StopAllCoroutines();
             StartCoroutine(StopIce());
         }
 

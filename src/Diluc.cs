@@ -45,6 +45,13 @@ public class Diluc : MonoBehaviour
             Patrol();
             GenerateThunderBall();
         }
+
+        BloodImage.fillAmount = BloodValue / 100;
+        if (BloodValue <= 0)
+        {
+            GameController.Instance.GetCharacterDeath(transform.position);
+            Destroy(gameObject);
+        }
     }
 
     void FixedUpdate()
@@ -151,6 +158,8 @@ public class Diluc : MonoBehaviour
         
         DilucHead.sprite = DilucHeadSprites[0];
         isMoving = false;
+
+        StopAllCoroutines();
 
         StartCoroutine(StopIce());
     }

@@ -24,7 +24,7 @@ public class Door : MonoBehaviour
             
             canAbsorb = true;
         }
-        if (canAbsorb)
+        if (canAbsorb && (other.tag == "Player1" || other.tag == "Player2"))
         {
             StartCoroutine(AbsorbCharacters(other.transform, 3));
         }

@@ -30,7 +30,7 @@ public class Eagle : MonoBehaviour
         {
             Debug.Log("333");
             CaptureTimer+=Time.deltaTime;
-            if(CaptureTimer < 0)
+            if(CaptureTimer < CaptureTime)
             {
                 player.position=Vector3.Lerp(player.position,GrabTransform.transform.position,CaptureTimer / CaptureTime);
             }
@@ -113,7 +113,7 @@ public class Eagle : MonoBehaviour
             Vector2 normal = hit.normal;
             float rotateAngle = Mathf.Atan2(normal.x, normal.y) * Mathf.Rad2Deg - 90;
             Quaternion targetRotation = Quaternion.Euler(0, 0, -rotateAngle - 90 + plusAngle);
-            transform.rotation = Quaternion.RotateTowards(transform.rotation, targetRotation, rotateSpeed * Time.fixedDeltaTime);
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, targetRotation, rotateSpeed * Time.deltaTime);
             return true;
         }
         return false;

@@ -82,6 +82,7 @@ public class FireChicken : MonoBehaviour
     {
         Ice.SetActive(true);
         isMoving = false;
+        StopAllCoroutines();
         StartCoroutine(StopIce());
     }
     IEnumerator StopIce()

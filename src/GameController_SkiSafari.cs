@@ -57,6 +57,10 @@ public class GameController_SkiSafari : MonoBehaviour
         Time.timeScale = 0;
         MenuAudioSource.Play();
     }
+    private void OnDestroy()
+    {
+        Time.timeScale = 1;
+    }
     public void Fail()
     {
         // 控制游戏状态停止
@@ -79,7 +83,9 @@ public class GameController_SkiSafari : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Time.timeScale=timeScale;
+        // A pause from Awake or Fail holds until the run starts or the scene is left.
+        if (Time.timeScale != 0)
+            Time.timeScale=timeScale;
         //如果决定游戏开始
         if(isGameStarted)
         {
@@ -116,6 +122,7 @@ public class GameController_SkiSafari : MonoBehaviour
 
             yield return null;
         }
+        shakeWarning = false;
         
         
         

@@ -34,6 +34,13 @@ public class Jean : MonoBehaviour
         {
             Patrol();
         }
+
+        BloodImage.fillAmount = BloodValue / 100;
+        if (BloodValue <= 0)
+        {
+            GameController.Instance.GetCharacterDeath(transform.position);
+            Destroy(gameObject);
+        }
     }
 
     public void GetDamage(float damage)
@@ -107,6 +114,8 @@ public class Jean : MonoBehaviour
         JeanHead.sprite = JeanHeadSprites[0];
         
         isMoving = false;
+
+        StopAllCoroutines();
 
         StartCoroutine(StopIce());
     }

@@ -69,6 +69,13 @@ public class Kafuka : MonoBehaviour
             }
              GenerateThunderBall();
         }
+
+        BloodImage.fillAmount = BloodValue / 100;
+        if (BloodValue <= 0)
+        {
+            GameController.Instance.GetCharacterDeath(transform.position);
+            Destroy(gameObject);
+        }
     }
     private void FixedUpdate() {
         if(isMoving && !isRotating)
@@ -86,7 +93,7 @@ public class Kafuka : MonoBehaviour
                 isRotating = true;
             }
         }
-        else
+        else if (isMoving)
         {
             if (rotationTimer > 0)
             {
@@ -147,6 +154,7 @@ public class Kafuka : MonoBehaviour
         animator.SetBool("isRun", false);
         KafukaHead.sprite = KafukaHeadSprites[0];
         isMoving = false;
+        StopAllCoroutines();
         StartCoroutine(StopIce());
         BloodValue -= 10;
     }

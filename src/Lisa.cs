@@ -141,6 +141,8 @@ public class Lisa : MonoBehaviour
         
         isMoving = false;
 
+        StopAllCoroutines();
+
         StartCoroutine(StopIce());
         
         BloodValue -= 10;

@@ -133,6 +133,11 @@ public class Player_Kaeya : MonoBehaviour
     public void GetDamage(float damage)
     {
         BloodValue -= damage;
+        BloodImage.fillAmount = BloodValue / 100;
+        if (BloodValue <= 0)
+        {
+            Death();
+        }
         audioSource.clip = Random.Range(0, 2) == 1 ? audioClips[7]: audioClips[8];
         audioSource.Play();
     }

@@ -137,6 +137,11 @@ public class Player_Klee : MonoBehaviour
     public void GetDamage(float damage)
     {
         BloodValue -= damage;
+        BloodImage.fillAmount = BloodValue / 100;
+        if (BloodValue <= 0)
+        {
+            Death();
+        }
         audioSource.clip = Random.Range(0, 2) == 1 ? audioClips[6] : audioClips[7];
         audioSource.Play();
     }
@@ -203,5 +208,6 @@ public class Player_Klee : MonoBehaviour
     {
         yield return new WaitForSeconds(3);
         isMoving = true;
+        Ice.SetActive(false);
     }
 }

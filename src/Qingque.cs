@@ -67,6 +67,13 @@ public class Qingque : MonoBehaviour
                 QingqueHead.transform.localPosition = new Vector3(-0.037f,0.27f,QingqueHead.transform.localPosition.z);
             }
         }
+
+        BloodImage.fillAmount = BloodValue / 100;
+        if (BloodValue <= 0)
+        {
+            GameController.Instance.GetCharacterDeath(transform.position);
+            Destroy(gameObject);
+        }
     }
     private void FixedUpdate() {
         if(isMoving)
@@ -119,6 +126,7 @@ public class Qingque : MonoBehaviour
         animator.SetBool("isRun", false);
         QingqueHead.sprite = QingqueHeadSprites[0];
         isMoving = false;
+        StopAllCoroutines();
         StartCoroutine(StopIce());
         BloodValue -= 10;
     }

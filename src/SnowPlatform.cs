@@ -23,6 +23,7 @@ public class SnowPlatform : MonoBehaviour
         {
             Ice.SetActive(true);
             m_switch.movingSpeed = 0;
+            StopAllCoroutines();
             StartCoroutine(Disappear(5));
         }
     }

@@ -48,6 +48,10 @@ public class Switch : MonoBehaviour
         {
             isUping = true;
         }
+        else
+        {
+            isUping = false;
+        }
 
         if (isUping)
         {

@@ -30,6 +30,7 @@ public class Water : MonoBehaviour
         else if (other.tag == "Snow")
         {
             Ice.SetActive(true);
+            StopAllCoroutines();
             StartCoroutine(StopIce());
         }
     }

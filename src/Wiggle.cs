@@ -20,6 +20,6 @@ public class Wiggle : MonoBehaviour {
 
     // Update is called once per frame
     void Update () {
-        transform.position = Vector2.MoveTowards (transform.position, toPos, speed);
+        transform.position = Vector2.MoveTowards (transform.position, toPos, speed * Time.deltaTime);
     }
 }

@@ -98,7 +98,7 @@ public class ZippyRadial2D : MonoBehaviour
 		degrees = degree;
 		// The geometry has to be rebuilt first, because the UV, color and collider steps read
 		// verts and size their arrays to match it.
-		MeshGenRad();
+		if (!MeshGenRad()) return;
 		if (setUV) MeshSetUV();
 		if (setColor) MeshSetColor();
 		if (updateCollider) MeshSetCollider();
@@ -421,7 +421,7 @@ public class ZippyRadial2D : MonoBehaviour
 				// U runs along the arc. V is 0 on the first half of the vertices and 1 on the
 				// second half.
 				uvs[i] = new Vector2(singlestep * UVScale * degreesMultiplier * i, 0);
-				uvs[pivot + i] = new Vector2(-(singlestep * (i - pivot) * UVScale * degreesMultiplier), 1);
+				uvs[pivot + i] = new Vector2(-(singlestep * (i - pivot + 1) * UVScale * degreesMultiplier), 1);
 			}
 			//Set uvs...
 			mesh.uv = uvs;
@@ -514,6 +514,11 @@ public class ZippyRadial2D : MonoBehaviour
 				else
 				{
 					_cResolution = colliderResolution;
+				}
+				//Not possible
+				if (_cResolution == 0)
+				{
+					return;
 				}
 				if (centerify)
 				{

@@ -3,7 +3,7 @@ using UnityEngine;
 public class ZippyTerrain2DCameraFollow : MonoBehaviour
 {
     public Transform target;
-    public float FollowSpeed = 2f;
+    public float FollowSpeed = 0.1f;
 
     public bool isStart;
     public bool isFollowing;

@@ -154,7 +154,7 @@ public class ZombieMovement : MonoBehaviour {
                     pieceObject.GetComponent<SpriteRenderer> ().sortingOrder = gameObject.GetComponent<SpriteRenderer> ().sortingOrder;
                     Rigidbody2D rb = pieceObject.GetComponent<Rigidbody2D> ();
                     rb.AddForce (new Vector2 (Random.Range (-100, 100), Random.Range (-100, 100)));
-                    rb.constraints = RigidbodyConstraints2D.FreezePositionZ;
+                    rb.constraints = RigidbodyConstraints2D.None;
                     rb.collisionDetectionMode = CollisionDetectionMode2D.Continuous;
                     pieceObject.AddComponent<PolygonCollider2D> ();
                     if (time == 0)
@@ -177,14 +177,16 @@ public class ZombieMovement : MonoBehaviour {
 
     IEnumerator DestroyPiece (GameObject piece) {
         yield return new WaitForSeconds (10);
+        Destroy (piece.GetComponent<SpriteRenderer> ().sprite.texture);
+        Destroy (piece.GetComponent<SpriteRenderer> ().sprite);
         Destroy (piece);
     }
 
     Rect CalculatePieceRect (int row, int col, int rows, int cols, Rect originalRect, int textureWidth, int textureHeight) {
         float pieceWidth = originalRect.width / cols;
         float pieceHeight = originalRect.height / rows;
-        float x = originalRect.x + col * pieceWidth;
-        float y = originalRect.y + row * pieceHeight;
+        float x = col * pieceWidth;
+        float y = row * pieceHeight;
 
         return new Rect (x, y, pieceWidth, pieceHeight);
     }

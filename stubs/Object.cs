@@ -216,6 +216,8 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
 
+        public void StopAllCoroutines() => Host.StopCoroutines(this);
+
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time, 0);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Host.Invoke(this, methodName, time, repeatRate);

@@ -17,9 +17,7 @@ namespace UnityEngine
     public enum RigidbodyConstraints2D
     {
         None = 0,
-        FreezeRotation = 4,
-        // There is no z in 2D: freezing it changes nothing.
-        FreezePositionZ = 8
+        FreezeRotation = 4
     }
 
     public enum CollisionDetectionMode2D

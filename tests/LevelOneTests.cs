@@ -70,6 +70,7 @@ public class LevelOneTests : EngineTest
 
         // A second visit to each level is played by that scene's own controller.
         Press(m => m.BackToMenu());
+        Assert.Equal(1, Time.timeScale);
         Press(m => m.OpenLevel2());
         Find<ZippyTerrain2DCameraFollow>().StartFollow();
         Run(2);
@@ -107,11 +108,14 @@ public class LevelOneTests : EngineTest
     public void ItemHurtsAndWaterKillsWithTheDeathEffect()
     {
         Level();
+        kaeya.GetDamage(100);
+        Assert.True(kaeya.DeathImage.activeSelf && kaeya.BloodImage.fillAmount == 0);
         Scenes.gameController.DeathPrefab.AddComponent<Spy>();
         klee.isMoving = false;
         DaWeiItem item = Drop(0, Above(klee));
         Run(0.1f);
         Assert.Equal(90, Blood(klee));
+        Assert.Equal(0.9f, klee.BloodImage.fillAmount);
         Assert.Contains(klee.audioSource.clip, klee.audioClips[6..8]);
         Assert.True(klee.audioSource.isPlaying && item.deathEffect.gameObject.activeSelf && item.deathEffect.isPlaying && !item.GetComponent<SpriteRenderer>().enabled);
         Run(0.9f);
@@ -190,8 +194,10 @@ public class LevelOneTests : EngineTest
         At(kaeya, -17.2f);
         Run(0.1f);
         Assert.True(door.GetComponent<Animator>().GetBool("isClosed") && Body(kaeya).gravityScale == 0 && !kaeya.GetComponent<Collider2D>().enabled);
+        var box = Box<Transform>(-18, 0, "Untagged");
         Run(1.4f);
         Assert.Equal(0.5f, kaeya.transform.localScale.x, 0.03f);
+        Assert.Equal(1, box.localScale.x);
         Assert.True(kaeya.gameObject.activeSelf && !game.videoPlayer.isPlaying);
         Run(1.6f);
         Assert.Equal(X(door), X(kaeya), 0.2f);
@@ -228,10 +234,11 @@ public class LevelOneTests : EngineTest
         var platform = Box<SnowPlatform>(-12, 3, "Untagged", p => { (p.m_switch, p.Ice) = (s, new GameObject("Ice")); p.Ice.SetActive(false); });
         s.Jean.position = s.transform.position;
         Run(0.7f);
-        Assert.True(Y(s) > y0 + 0.6f && s.isSwitchOn && Y(s.platform) < 3);
+        Assert.True(Y(s) - y0 is > .49f and < .55f && s.isSwitchOn && Y(s.platform) < 3);
 
         Box<Transform>(-12, 3, "Snow");
         Run(0.1f);
+        s.Jean.position = s.transform.position;
         float py = Y(s.platform), sy = Y(s);
         Run(4.8f);
         Assert.True(platform.Ice.activeSelf && s.movingSpeed == 0 && Y(s.platform) == py && Y(s) == sy);

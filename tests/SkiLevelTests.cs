@@ -9,12 +9,14 @@ public class SkiLevelTests : EngineTest
     static GameController_SkiSafari C => Find<GameController_SkiSafari>();
     static BirthObjects B => Find<BirthObjects>();
 
-    // Ski level with BirthObjects off, after its first frame.
+    // Ski level with BirthObjects off, after its first frame, its title's pause lifted.
     static SnowMonster Ski()
     {
         Load(2);
         B.enabled = false;
         Host.Step();
+        Assert.Equal(0, Time.timeScale);
+        Time.timeScale = 1;
         return M;
     }
 
@@ -94,6 +96,7 @@ public class SkiLevelTests : EngineTest
         Assert.False(m.gameObject.activeSelf);
         Assert.False(c.GameAudioSource.isPlaying);
         Assert.True(c.GameOverAudioSource.isPlaying);
+        Assert.Equal(0, Time.timeScale);
     }
 
     [Fact]
@@ -164,6 +167,9 @@ public class SkiLevelTests : EngineTest
             Host.Step();
             Assert.Same(voice[1], am.CharactersAudioSource.clip);
             Assert.False((bool)F(ch, "IsCaptured"));
+            am.CharactersAudioSource.Stop();
+            Host.Step();
+            Assert.False(am.CharactersAudioSource.isPlaying);
         }
     }
 

@@ -22,6 +22,7 @@ public class SkillTests : EngineTest
         birth.gameObject.SetActive(false);
         Find<SnowMonster>().gameObject.SetActive(false);
         Host.Step();
+        Time.timeScale = 1;
     }
 
     // Captured as a bed car leaves a character: standing, IsCaptured.

@@ -248,7 +248,7 @@ public class ZippyTests : EngineTest
     public void WiggleMovesToPointsNearStartRepickedEveryQuarterSecond()
     {
         Wiggle w = null;
-        Host.Build(() => { w = new GameObject("W").AddComponent<Wiggle>(); w.transform.position = new Vector3(3, 2); w.speed = 2; });
+        Host.Build(() => { w = new GameObject("W").AddComponent<Wiggle>(); w.transform.position = new Vector3(3, 2); w.speed = 20; });
         Host.Run(0.1f);
         Vector3 p = w.transform.position;
         Host.Run(0.1f);

@@ -19,7 +19,7 @@ public class ZombieTests : EngineTest
     static bool Runs(Component c) => c.GetComponent<Animator>().GetBool("isRun");
     static bool Shown(Component c) => c.GetComponent<SpriteRenderer>().enabled;
     static readonly float Slope = Mathf.Atan2(-.15f, 1) * Mathf.Rad2Deg;
-    static BirthObjects Ski() { Load(2); var b = Find<BirthObjects>(); b.enabled = false; Host.Step(); return b; }
+    static BirthObjects Ski() { Load(2); var b = Find<BirthObjects>(); b.enabled = false; Host.Step(); Time.timeScale = 1; return b; }
     static GameObject DaWeiPrefab() { Load(1); return Find<BirthDawei>().DaWeiPrefab; }
     static GameObject Snow(List<GameObject> p) => p[4].GetComponent<Player_Kaeya>().SnowFlakePrefab;
     static List<GameObject> Characters(BirthObjects b) => All().Where(g => b.CharacterPrefabs.Any(p => g.name == p.name + "(Clone)")).ToList();
@@ -76,13 +76,13 @@ public class ZombieTests : EngineTest
         var chicken = Make<FireChicken>(p[1].GetComponent<Diluc>().fireChickenPrefab, -30, .2f);
         foreach (var c in all.Append(chicken)) Put<SnowFlake>(Snow(p), c.transform.position);
         Host.Run(.1f);
-        float x = chicken.transform.position.x;
+        float x = chicken.transform.position.x, z = Z(all[3]);
         Host.Run(2.7f);
-        Assert.True(Ice(chicken) && chicken.transform.position.x == x);
+        Assert.True(Ice(chicken) && chicken.transform.position.x == x && Z(all[3]) == z);
         Assert.All(all, c => Assert.True(Ice(c) && Face(c) == 0 && !Runs(c), c.name));
         Host.Run(.3f);
         Assert.False(Ice(chicken) || chicken.transform.position.x == x);
-        Assert.All(all, c => Assert.True(Runs(c) && (c is Player_Klee || !Ice(c)), c.name));
+        Assert.All(all, c => Assert.True(Runs(c) && !Ice(c), c.name));
     }
 
     [Fact]
@@ -112,6 +112,7 @@ public class ZombieTests : EngineTest
         var giant = Put<ZombieMovement>(b.ZombiePrefabs[0], Vector3.zero, z => Host.Prefab(z.gameObject));
         (giant.isGiant, b.birthGiantZombies, b.GiantZombiePrefab, b.GiantZombieBirthPoints) = (true, true, new() { giant.gameObject }, b.ZombieBirthPoints);
         Host.Step();
+        Time.timeScale = 1;
         Assert.Equal(b.BedBirthPoint.position, All<BedCar>()[1].transform.position);
         Assert.Equal(b.LawnMowerBirthPoint.position, All<LawnMower>().Single().transform.position);
         Assert.Equal(b.CharacterBirthPoints.Select(t => t.position), Characters(b).Select(g => g.transform.position));
@@ -181,10 +182,12 @@ public class ZombieTests : EngineTest
         Assert.Empty(angles());
         Host.Run(.1f);
         Assert.Equal(new[] { -10.0, 10 }, angles());
-        var start = All<Bullet>()[0].transform.position;
+        var b = All<Bullet>()[0].transform;
+        var start = b.position;
         Host.Run(.5f);
         Assert.Equal(new[] { -20.0, -10, 10, 20 }, angles());
-        Assert.Equal(10, (All<Bullet>()[0].transform.position - start).magnitude, 1);
+        Assert.Equal(10, (b.position - start).magnitude, 1);
+        Assert.True(Vector3.Distance((b.position - start).normalized, b.right) < .01f);
     }
 
     [Fact]
@@ -210,7 +213,9 @@ public class ZombieTests : EngineTest
     public void GetDeathSplitsNormalRemovesGiant()
     {
         Ski();
-        var normal = Zombie(100);
+        var atlas = new Texture2D(16, 8);
+        atlas.SetPixels(Enumerable.Repeat(Color.red, 128).ToArray());
+        var normal = Zombie(100, .5f, z => z.GetComponent<SpriteRenderer>().sprite = Sprite.Create(atlas, new Rect(8, 0, 8, 8), new Vector2(.5f, .5f)));
         var giant = Zombie(120, .5f, z => z.isGiant = true);
         Host.Step();
         normal.GetDeath();
@@ -218,6 +223,7 @@ public class ZombieTests : EngineTest
         Host.Step();
         Assert.True(normal && !Shown(normal) && giant == null);
         Assert.Equal((6, 2), (Count("Piece_"), Count("Zombie Explosion")));
+        Assert.All(All().Where(g => g.name.StartsWith("Piece_")), g => Assert.Equal(Color.red, g.GetComponent<SpriteRenderer>().sprite.texture.GetPixels(0, 0, 1, 1)[0]));
     }
 
     [Fact]
@@ -237,14 +243,15 @@ public class ZombieTests : EngineTest
     {
         var daWei = DaWeiPrefab();
         var p = Ski().CharacterPrefabs;
-        var all = new Component[] { Make<Lisa>(p[0], 100), Make<DaWei>(daWei, 120) };
+        var all = new Component[] { Make<Lisa>(p[0], 100), Make<DaWei>(daWei, 120), Make<Kafuka>(p[7], 140), Make<Qingque>(p[6], 160), Make<Diluc>(p[1], 180) };
         for (int hit = 1; hit <= 10; hit++)
         {
             foreach (var c in all) Put<SnowFlake>(Snow(p), c.transform.position);
+            ((Diluc)all[4]).GetDamage(10);
             Host.Run(.1f);
             if (hit < 10) Assert.All(all, c => Assert.Equal(1 - hit / 10f, ((UnityEngine.UI.Image)F(c, "BloodImage")).fillAmount, 3));
         }
-        Assert.True(all[0] == null && all[1] == null);
-        Assert.Equal(2, Count("Death(Clone)"));
+        Assert.All(all, c => Assert.True(c == null));
+        Assert.Equal(5, Count("Death(Clone)"));
     }
 }
