@@ -272,7 +272,7 @@ public class ZippyRadial2D : MonoBehaviour
 			// The step count scales with the arc. For example, 250 at 90 degrees gives ceil(62.5)
 			// = 63, and at -90 it gives |ceil(-62.5)| = 62. Degrees between -360/resolution and 0
 			// give 0.
-			_circleResolution = Mathf.Abs(Mathf.CeilToInt((float)resolution * degrees / 360));
+			_circleResolution = Mathf.Abs(Mathf.CeilToInt(resolution * degrees / 360));
 		}
 		else
 		{
@@ -509,7 +509,7 @@ public class ZippyRadial2D : MonoBehaviour
 				if (!colliderFixedResolution)
 				{
 					// For example, 100 at 180 degrees gives 50.
-					_cResolution = Mathf.Abs(Mathf.CeilToInt((float)colliderResolution * degrees / 360));
+					_cResolution = Mathf.Abs(Mathf.CeilToInt(colliderResolution * degrees / 360));
 				}
 				else
 				{
