@@ -45,7 +45,7 @@ public class DaWei : MonoBehaviour
         {
             Patrol();
             // Throws only while moving, so the cooldown is paused while frozen.
-            GenerateThunderBall();
+            GenerateItem();
         }
        
         BloodImage.fillAmount = BloodValue / 100f;
@@ -62,7 +62,7 @@ public class DaWei : MonoBehaviour
         BloodValue -= damage;
     }
 
-    void GenerateThunderBall()
+    void GenerateItem()
     {
         if (itemTimer > 0)
         {

@@ -37,13 +37,13 @@ public class Diluc : MonoBehaviour
     {
         if (IsCaptured)
         {
-            GenerateThunderBall();
+            GenerateFireChicken();
         }
         if (isMoving)
         {
             
             Patrol();
-            GenerateThunderBall();
+            GenerateFireChicken();
         }
 
         BloodImage.fillAmount = BloodValue / 100;
@@ -86,7 +86,7 @@ public class Diluc : MonoBehaviour
         BloodValue -= damage;
     }
 
-    private void GenerateThunderBall()
+    private void GenerateFireChicken()
     {
         if (fireChickenTimer > 0)
         {

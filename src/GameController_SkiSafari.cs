@@ -115,10 +115,10 @@ public class GameController_SkiSafari : MonoBehaviour
             warningImage.rectTransform.localScale = Vector3.Lerp(warningImage.rectTransform.localScale,new Vector3(1.2f,1.2f,1.2f),0.1f);
 
             // 生成随机偏移量
-            Vector2 offset11 = new Vector2(Random.Range(-20, 20), Random.Range(-20, 20));
+            Vector2 offset = new Vector2(Random.Range(-20, 20), Random.Range(-20, 20));
 
             // 修改对象的位置
-            warningImage.rectTransform.anchoredPosition = new Vector2(300f,-271.2f)  + offset11;
+            warningImage.rectTransform.anchoredPosition = new Vector2(300f,-271.2f)  + offset;
 
             yield return null;
         }

@@ -14,7 +14,7 @@ public class Switch : MonoBehaviour
 
     private bool isPlayerOnSwitch = false;
 
-    private float swtichStartYPosition;
+    private float switchStartYPosition;
     private float minDistance = 0.18f;
 
     public Transform Jean;
@@ -23,7 +23,7 @@ public class Switch : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        swtichStartYPosition = thisSwitch.position.y;
+        switchStartYPosition = thisSwitch.position.y;
     }
 
     // Update is called once per frame
@@ -31,12 +31,12 @@ public class Switch : MonoBehaviour
     {
         if (switchID == 1)
         {
-            if (isPlayerOnSwitch && thisSwitch.position.y > swtichStartYPosition - minDistance)
+            if (isPlayerOnSwitch && thisSwitch.position.y > switchStartYPosition - minDistance)
             {
                 thisSwitch.position += new Vector3(0f, -1f, 0f) * Time.deltaTime * movingSpeed;
                 isSwitchOn = true;
             }
-            else if (!isPlayerOnSwitch && thisSwitch.position.y < swtichStartYPosition)
+            else if (!isPlayerOnSwitch && thisSwitch.position.y < switchStartYPosition)
             {
                 thisSwitch.position += new Vector3(0f, 1f, 0f) * Time.deltaTime * movingSpeed;
             }
